@@ -153,9 +153,13 @@ namespace System.Windows.Controls
 
         public void SetButtonState(ToolbarButton button, bool state)
         {
-            if ((button != null) && this.Buttons.Contains(button))
+            if ((button != null) && state && this.Items.Contains(button))
             {
                 this.DispatchCommandClick(button);
+            }
+            else if (button != null)
+            {
+                button.IsPressed = state;
             }
         }
     }

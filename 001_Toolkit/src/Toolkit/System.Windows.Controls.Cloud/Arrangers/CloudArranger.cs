@@ -72,7 +72,7 @@ namespace System.Windows.Controls
             {
                 if (this.vSort == null)
                 {
-                    this.vSort = new CloudSorter(this.VerticalAxisField, SortDirections.Ascending);
+                    this.vSort = new CloudSorter(this.VerticalAxisField, SortDirections.Descending);
                 }
                 else
                 {
