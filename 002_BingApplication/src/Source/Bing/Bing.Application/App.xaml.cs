@@ -22,6 +22,10 @@ namespace Microsoft.Bing.Application
 
 		private void Application_Startup(object sender, StartupEventArgs e)
 		{
+			if (e.InitParams.ContainsKey("SearchServiceUrl"))
+			{
+				SearchEnvironment.Default.ServiceUrl = e.InitParams["SearchServiceUrl"];
+			}
 			this.RootVisual = new Page();
 		}
 

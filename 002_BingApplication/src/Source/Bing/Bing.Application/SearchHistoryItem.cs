@@ -1,0 +1,7 @@
+namespace Microsoft.Bing.Application
+{
+	public class SearchHistoryItem
+	{
+		public string Query { get; set; }
+	}
+}

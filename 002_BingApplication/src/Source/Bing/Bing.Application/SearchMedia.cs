@@ -1,0 +1,10 @@
+namespace Microsoft.Bing.Application
+{
+	public enum SearchMedia
+	{
+		Web,
+		Images,
+		Videos,
+		News
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Microsoft.Bing.Application
+{
+	public class SearchResponseEventArgs : EventArgs
+	{
+	}
+}
