@@ -43,9 +43,11 @@ namespace Bing.Tests
 
 			// CloudArranger passes the bounds as (max, min): dates are measured from the earlier one.
 			Assert.Equal(0.3, ArrangeSorter.GetProportionalValue(new DateTime(2009, 1, 4), max, min), 10);
-			// Numbers are divided by the range, not measured from the minimum.
+			// Numbers are measured from the lower bound, in either order.
 			Assert.Equal(0.5, ArrangeSorter.GetProportionalValue(5.0, 10.0, 0.0));
-			Assert.Equal(0.75, ArrangeSorter.GetProportionalValue(6, 10, 2));
+			Assert.Equal(0.5, ArrangeSorter.GetProportionalValue(150.0, 200.0, 100.0));
+			Assert.Equal(0.5, ArrangeSorter.GetProportionalValue(6, 10, 2));
+			Assert.Equal(0.25, ArrangeSorter.GetProportionalValue(125L, 100L, 200L));
 			Assert.Equal(0.0, ArrangeSorter.GetProportionalValue(5, 10.0, 0.0));
 		}
 

@@ -88,14 +88,14 @@ namespace System.Windows.Controls
                 {
                     mouseState = MouseState.MouseOver;
                     GoToState(true, "MouseOver");
+
+                    OnClick();
                 }
                 else
                 {
                     mouseState = MouseState.Normal;
                     GoToState(true, "Normal");
                 }
-
-                OnClick();
             }
         }
 

@@ -158,7 +158,10 @@ namespace System.Windows.Controls
             {
                 base.OnMouseLeftButtonUp(e);
 
-                this.ParentToolbar.DispatchCommandClick(this);
+                if (ClientRect.Contains(e.GetPosition(this)))
+                {
+                    this.ParentToolbar.DispatchCommandClick(this);
+                }
             }
             else
             {
@@ -166,7 +169,10 @@ namespace System.Windows.Controls
                 {
                     this.ReleaseMouseCapture();
 
-                    this.ParentToolbar.DispatchCommandClick(this);
+                    if (ClientRect.Contains(e.GetPosition(this)))
+                    {
+                        this.ParentToolbar.DispatchCommandClick(this);
+                    }
 
                     Point point = e.GetPosition(this);
                     if (!IsPressed)

@@ -101,7 +101,7 @@ namespace System.Windows.Controls
 
         protected override Size MeasureOverride(Size availableSize)
         {
-            Size baseSize = Size.Empty;
+            Size baseSize = new Size();
 
             for (int i = 0; i < Children.Count; i++)
             {

@@ -104,17 +104,17 @@ namespace System.Windows.Controls
             {
                 ReleaseMouseCapture();
                 Point pos = e.GetPosition(this);
-                if (pos.X >= 0 && pos.X <= Width && pos.Y >= 0 && pos.Y <= Height)
+                if (pos.X >= 0 && pos.X <= ActualWidth && pos.Y >= 0 && pos.Y <= ActualHeight)
                 {
                     mouseState = MouseState.MouseOver;
                     GoToState(true, "MouseOver");
+                    OnClick();
                 }
                 else
                 {
                     mouseState = MouseState.Normal;
                     GoToState(true, "Normal");
                 }
-                OnClick();
             }
         }
 

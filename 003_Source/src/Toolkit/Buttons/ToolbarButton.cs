@@ -154,12 +154,12 @@ namespace System.Windows.Controls {
 			if (string.IsNullOrEmpty(GroupName)) {
 				// Base implementation does all the work for command buttons (no visual states impacted)
 				base.OnMouseLeftButtonUp(e);
-				ParentToolbar.DispatchCommandClick(this);
+				if (ClientRect.Contains(e.GetPosition(this))) ParentToolbar.DispatchCommandClick(this);
 			}
 			else {
 				if (IsEnabled) {
 					ReleaseMouseCapture();
-					ParentToolbar.DispatchCommandClick(this);
+					if (ClientRect.Contains(e.GetPosition(this))) ParentToolbar.DispatchCommandClick(this);
 					Point position = e.GetPosition(this);
 					if (!IsPressed) {
 						if (ClientRect.Contains(position)) {

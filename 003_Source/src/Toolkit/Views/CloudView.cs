@@ -114,8 +114,8 @@ namespace System.Windows.Controls {
 		private void OnArrangersChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) {
 			if (axisSelector != null) {
 				axisSelector.Items.Clear();
-				for(int i=0; i<e.NewItems.Count; i++) {
-					ICloudArranger arranger = e.NewItems[i] as ICloudArranger;
+				for(int i=0; i<arrangers.Count; i++) {
+					ICloudArranger arranger = arrangers[i];
 					if( arranger != null ) {
 						ComboBoxItem cbItem = new ComboBoxItem();
 						cbItem.Content = arranger.Title;

@@ -103,8 +103,11 @@ namespace System.Windows.Controls {
 			}
 		}
 		public void SetButtonState(ToolbarButton button, bool state) {
-			if (null != button && Buttons.Contains(button)) {
+			if (null != button && state && Items.Contains(button)) {
 				DispatchCommandClick(button);
+			}
+			else if (null != button) {
+				button.IsPressed = state;
 			}
 		}
 

@@ -75,7 +75,8 @@ namespace System.Windows.Controls
 
 				SetValue( SelectedItemProperty, value );
                 
-                if( value != null )
+                // A change re-enters this setter from the change callback, which selects the item once.
+                if( value != null && item == value )
                 {
                     value.IsSelected = true;
 
@@ -92,10 +93,12 @@ namespace System.Windows.Controls
             get { return (int)GetValue( SelectedIndexProperty ); }
             set
             {
-                if( value >= 0 && value < _ItemControls.Count )
+                if( value >= -1 && value < _ItemControls.Count )
                 {
+                    int index = SelectedIndex;
                     SetValue( SelectedIndexProperty, value );
-                    SelectedItem = _ItemControls[value];
+                    if( index == value )
+                        SelectedItem = value < 0 ? null : _ItemControls[value];
                 }
             }
         }
@@ -124,7 +127,7 @@ namespace System.Windows.Controls
 			ItemControl item = control as ItemControl;
 			if( item != null )
 			{
-                this.SelectedItem = selected ? item : null;
+                this.SelectedIndex = selected ? _ItemControls.IndexOf( item ) : -1;
 			}
 		}
        

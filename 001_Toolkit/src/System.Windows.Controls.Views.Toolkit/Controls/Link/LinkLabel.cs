@@ -108,7 +108,15 @@ namespace System.Windows.Controls
                 return value == null ? string.Empty : value.ToString(); 
             }
 
-            set { SetValue(TextProperty, value); }
+            set
+            {
+                SetValue(TextProperty, value);
+
+                if( text != null )
+                {
+                    text.Text = Text;
+                }
+            }
         }
 
         /// <summary>
@@ -277,7 +285,7 @@ namespace System.Windows.Controls
 
             if( IsEnabled && text != null )
             {
-                Point mousePoint = e.GetPosition( this );
+                Point mousePoint = e.GetPosition( text );
 
                 ReleaseMouseCapture();
 
@@ -331,7 +339,7 @@ namespace System.Windows.Controls
             Uri navUri = GetAbsoluteUri();
             string target = string.IsNullOrEmpty(TargetName) ? "_self" : TargetName;
 
-            if (!navUri.IsAbsoluteUri)
+            if (!navUri.IsAbsoluteUri || !IsSafeScheme(navUri.Scheme))
             {
                 throw new InvalidOperationException(String.Format(SystemResources.ERR_INVALID_LINK_URI, navUri.ToString()));
             }

@@ -66,7 +66,8 @@ namespace System.Windows.Controls
                     previousItem.IsSelected = false;
 
                 SetValue(SelectedItemProperty, value);
-                if (value != null)
+                // A change re-enters this setter from the change callback, which selects the item once.
+                if (value != null && previousItem == value)
                 {
                     value.IsSelected = true;
                     if (ItemSelected != null)
@@ -83,10 +84,12 @@ namespace System.Windows.Controls
             get { return (int)GetValue(SelectedIndexProperty); }
             set
             {
-                if (value >= 0 && value < _ItemControls.Count)
+                if (value >= -1 && value < _ItemControls.Count)
                 {
+                    int previousIndex = SelectedIndex;
                     SetValue(SelectedIndexProperty, value);
-                    SelectedItem = _ItemControls[value];
+                    if (previousIndex == value)
+                        SelectedItem = value < 0 ? null : _ItemControls[value];
                 }
             }
         }
@@ -155,7 +158,7 @@ namespace System.Windows.Controls
             ItemControl newControl = control as ItemControl;
             if (newControl != null)
             {
-                SelectedItem = selected ? newControl : null;
+                SelectedIndex = selected ? _ItemControls.IndexOf(newControl) : -1;
             }
         }
 

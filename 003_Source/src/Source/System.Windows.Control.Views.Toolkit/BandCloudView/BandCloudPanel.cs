@@ -180,8 +180,8 @@ namespace System.Windows.Controls
                 BandCloudViewItem item = items[i];                
                 double verticalVal = ArrangeSorter.GetDoubleSortValue(ParentView.VerticalSortField,
                     item.DataContext);
-                int bandIndex = verticalVal > 0 ? (int)Math.Round(
-                    verticalRange.AbsoluteRange / verticalVal) : lBands.Count - 1;
+                int bandIndex = verticalRange.AbsoluteRange > 0 ? (int)Math.Round(
+                    Math.Abs(verticalVal - verticalRange.Minimum) / verticalRange.AbsoluteRange * (lBands.Count - 1)) : 0;
                 if (bandIndex >= 0 && bandIndex < lBands.Count)
                 {
                     lBands[bandIndex].Items.Add(item);

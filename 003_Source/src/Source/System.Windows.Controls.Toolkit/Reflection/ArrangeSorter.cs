@@ -122,21 +122,21 @@ namespace System.Windows.Reflection
         private static double GetPropertionalDoubleValue(double val, double min, double max)
         {
             double range = Math.Abs(max - min);
-            double result = range > 0 ? val / range : 0;
+            double result = range > 0 ? (val - Math.Min(min, max)) / range : 0;
             return result;
         }
 
         private static double GetPropertionalIntValue(int val, int min, int max)
         {
             double range = Math.Abs(max - min);
-            double result = range > 0 ? val / range : 0;
+            double result = range > 0 ? (val - Math.Min(min, max)) / range : 0;
             return result;
         }
 
         private static double GetPropertionalLongValue(long val, long min, long max)
         {
             double range = Math.Abs(max - min);
-            double result = range > 0 ? val / range : 0;
+            double result = range > 0 ? (val - Math.Min(min, max)) / range : 0;
             return result;
         }
     }

@@ -55,7 +55,7 @@ namespace System.Windows.Controls
             {
                 if (vSort == null)
                 {
-                    vSort = new CloudSorter(VerticalAxisField, SortDirections.Ascending);
+                    vSort = new CloudSorter(VerticalAxisField, SortDirections.Descending);
                 }
                 else
                 {

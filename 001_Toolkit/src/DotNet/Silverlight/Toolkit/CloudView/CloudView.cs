@@ -127,8 +127,8 @@ namespace System.Windows.Controls {
     void OnArrangersChanged( object sender, NotifyCollectionChangedEventArgs e ) {
       if( axisSelector != null ) {
         ( axisSelector.Items ).Clear();
-        for( int i = 0; i < e.NewItems.Count; i++ ) {
-          ICloudArranger acs = e.NewItems[ i ] as ICloudArranger;
+        for( int i = 0; i < arrangers.Count; i++ ) {
+          ICloudArranger acs = arrangers[ i ];
           if( acs != null ) {
             ComboBoxItem acbi = new ComboBoxItem();
             acbi.Content = acs.Title;

@@ -126,7 +126,7 @@ namespace System.Windows.Controls
         /// </summary>
         protected override Size MeasureOverride(Size availableSize)
         {
-            Size newSize = Size.Empty;
+            Size newSize = new Size();
 
             for (int i = 0; i < Children.Count; i++)
             {

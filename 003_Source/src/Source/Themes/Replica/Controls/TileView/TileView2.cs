@@ -84,7 +84,15 @@ namespace System.Windows.Controls
         public double TileWidth
         {
             get { return (double)GetValue(TileWidthProperty); }
-            set { SetValue(TileWidthProperty, value); }
+            set
+            {
+                SetValue(TileWidthProperty, value);
+                if (tilePanel != null)
+                {
+                    tilePanel.TileWidth = value;
+                    tilePanel.InvalidateMeasure();
+                }
+            }
         }
 
         /// <summary>
@@ -99,7 +107,15 @@ namespace System.Windows.Controls
         public double TileHeight
         {
             get { return (double)GetValue(TileHeightProperty); }
-            set { SetValue(TileHeightProperty, value); }
+            set
+            {
+                SetValue(TileHeightProperty, value);
+                if (tilePanel != null)
+                {
+                    tilePanel.TileHeight = value;
+                    tilePanel.InvalidateMeasure();
+                }
+            }
         }
 
         /// <summary>
@@ -114,7 +130,15 @@ namespace System.Windows.Controls
         public double TileSpacing
         {
             get { return (double)GetValue(TileSpacingProperty); }
-            set { SetValue(TileSpacingProperty, value); }
+            set
+            {
+                SetValue(TileSpacingProperty, value);
+                if (tilePanel != null)
+                {
+                    tilePanel.TileSpacing = value;
+                    tilePanel.InvalidateMeasure();
+                }
+            }
         }
 
         /// <summary>

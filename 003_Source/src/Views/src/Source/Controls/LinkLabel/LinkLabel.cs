@@ -61,6 +61,9 @@ namespace System.Windows.Controls
             set
             {
                 SetValue(TextProperty, value);
+
+                if (text != null)
+                    text.Text = Text;
             }
         }
 
@@ -205,7 +208,7 @@ namespace System.Windows.Controls
             if (IsEnabled && text != null)
             {
                 // Get the mouse position
-                Point position = e.GetPosition(this);
+                Point position = e.GetPosition(text);
 
                 ReleaseMouseCapture();
 
@@ -258,7 +261,7 @@ namespace System.Windows.Controls
             Uri uri = GetAbsoluteUri();
             string targetName = string.IsNullOrEmpty(TargetName) ? "_self" : TargetName;
 
-            if (!uri.IsAbsoluteUri)
+            if (!uri.IsAbsoluteUri || !IsSafeScheme(uri.Scheme))
                 throw new InvalidOperationException(string.Format(SystemResources.ERR_INVALID_LINK_URI, uri.ToString()));
 
             try

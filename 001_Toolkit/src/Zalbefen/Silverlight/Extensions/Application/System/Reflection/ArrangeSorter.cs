@@ -95,21 +95,21 @@ namespace System.Windows.Reflection
         private static double GetPropertionalDoubleValue(double val, double min, double max)
         {
             double maxRange = Math.Abs((max - min));
-            double proportionValue = maxRange > 0 ? val / maxRange : 0.0;
+            double proportionValue = maxRange > 0 ? (val - Math.Min(min, max)) / maxRange : 0.0;
             return proportionValue;
         }
 
         private static double GetPropertionalIntValue(int val, int min, int max)
         {
             double maxRange = Math.Abs(max - min);
-            double proportionValue = maxRange > 0 ? val / maxRange : 0.0;
+            double proportionValue = maxRange > 0 ? (val - Math.Min(min, max)) / maxRange : 0.0;
             return proportionValue;
         }
 
         private static double GetPropertionalLongValue(long val, long min, long max)
         {
             double maxRange = Math.Abs(max - min);
-            double proportionValue = maxRange > 0 ? val / maxRange : 0.0;
+            double proportionValue = maxRange > 0 ? (val - Math.Min(min, max)) / maxRange : 0.0;
             return proportionValue;
         }
     }

@@ -166,7 +166,7 @@ namespace System.Windows.Controls
                 BandCloudViewItem item = items[j];
                 double yprop = ArrangeSorter.GetDoubleSortValue(
                     this.ParentView.VerticalSortField, item.DataContext);
-                int bandIndex = yprop > 0 ? (int)Math.Round(yRange.AbsoluteRange / yprop) : bands.Count - 1;
+                int bandIndex = yRange.AbsoluteRange > 0 ? (int)Math.Round(Math.Abs(yprop - yRange.Minimum) / yRange.AbsoluteRange * (bands.Count - 1)) : 0;
                 if (bandIndex >= 0 && bandIndex < bands.Count)
                 {
                     bands[bandIndex].Items.Add(item);
