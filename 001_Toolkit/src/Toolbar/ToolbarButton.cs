@@ -169,12 +169,12 @@ namespace System.Windows.Controls
                 {
                     this.ReleaseMouseCapture();
 
-                    if (ClientRect.Contains(e.GetPosition(this)))
+                    Point point = e.GetPosition(this);
+                    if (ClientRect.Contains(point))
                     {
                         this.ParentToolbar.DispatchCommandClick(this);
                     }
 
-                    Point point = e.GetPosition(this);
                     if (!IsPressed)
                     {
                         if (ClientRect.Contains(point))

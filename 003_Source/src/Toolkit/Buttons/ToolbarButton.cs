@@ -159,8 +159,8 @@ namespace System.Windows.Controls {
 			else {
 				if (IsEnabled) {
 					ReleaseMouseCapture();
-					if (ClientRect.Contains(e.GetPosition(this))) ParentToolbar.DispatchCommandClick(this);
 					Point position = e.GetPosition(this);
+					if (ClientRect.Contains(position)) ParentToolbar.DispatchCommandClick(this);
 					if (!IsPressed) {
 						if (ClientRect.Contains(position)) {
 							GoToState(true, "MouseOver");
