@@ -92,26 +92,26 @@ namespace System.Windows.Reflection
             double result = 0;
             if (val is DateTime && min is DateTime && max is DateTime)
             {
-                result = GetPropertionalDateTimeValue((DateTime)val, (DateTime)min, (DateTime)max);
+                result = GetProportionalDateTimeValue((DateTime)val, (DateTime)min, (DateTime)max);
             }
             else if (val is double && min is double && max is double)
             {
-                result = GetPropertionalDoubleValue((double)val, (double)min, (double)max);
+                result = GetProportionalDoubleValue((double)val, (double)min, (double)max);
             }
             else if ((val is int && min is int && max is int) ||
                 (val is uint && min is uint && max is uint))
             {
-                result = GetPropertionalDoubleValue(Convert.ToDouble(val), Convert.ToDouble(min), Convert.ToDouble(max));
+                result = GetProportionalDoubleValue(Convert.ToDouble(val), Convert.ToDouble(min), Convert.ToDouble(max));
             }
             else if ((val is long && min is long && max is long) ||
                 (val is ulong && min is ulong && max is ulong))
             {
-                result = GetPropertionalDoubleValue(Convert.ToDouble(val), Convert.ToDouble(min), Convert.ToDouble(max));
+                result = GetProportionalDoubleValue(Convert.ToDouble(val), Convert.ToDouble(min), Convert.ToDouble(max));
             }
             return result;
         }
 
-        private static double GetPropertionalDateTimeValue(DateTime val, DateTime min, DateTime max)
+        private static double GetProportionalDateTimeValue(DateTime val, DateTime min, DateTime max)
         {
             double range = Math.Abs((max - min).Ticks);
             double v = Math.Abs((val - (min > max ? max : min)).Ticks);
@@ -119,21 +119,21 @@ namespace System.Windows.Reflection
             return result;
         }
 
-        private static double GetPropertionalDoubleValue(double val, double min, double max)
+        private static double GetProportionalDoubleValue(double val, double min, double max)
         {
             double range = Math.Abs(max - min);
             double result = range > 0 ? (val - Math.Min(min, max)) / range : 0;
             return result;
         }
 
-        private static double GetPropertionalIntValue(int val, int min, int max)
+        private static double GetProportionalIntValue(int val, int min, int max)
         {
             double range = Math.Abs(max - min);
             double result = range > 0 ? (val - Math.Min(min, max)) / range : 0;
             return result;
         }
 
-        private static double GetPropertionalLongValue(long val, long min, long max)
+        private static double GetProportionalLongValue(long val, long min, long max)
         {
             double range = Math.Abs(max - min);
             double result = range > 0 ? (val - Math.Min(min, max)) / range : 0;

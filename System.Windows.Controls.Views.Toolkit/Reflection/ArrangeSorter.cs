@@ -63,28 +63,28 @@ namespace System.Windows.Reflection
             double proportionValue = 0.0;
             if (val is DateTime && min is DateTime && max is DateTime)
             {
-                proportionValue = GetPropertionalDateTimeValue((DateTime)val, (DateTime)min, (DateTime)max);
+                proportionValue = GetProportionalDateTimeValue((DateTime)val, (DateTime)min, (DateTime)max);
             }
             else if (val is double && min is double && max is double)
             {
-                proportionValue = GetPropertionalDoubleValue((double)val, (double)min, (double)max);
+                proportionValue = GetProportionalDoubleValue((double)val, (double)min, (double)max);
             }
             else if (
                 (val is int && min is int && max is int) ||
                 (val is uint && min is uint && max is uint))
             {
-                proportionValue = GetPropertionalLongValue(Convert.ToInt64(val), Convert.ToInt64(min), Convert.ToInt64(max));
+                proportionValue = GetProportionalLongValue(Convert.ToInt64(val), Convert.ToInt64(min), Convert.ToInt64(max));
             }
             else if (
                 (val is long && min is long && max is long) ||
                 (val is ulong && min is ulong && max is ulong))
             {
-                proportionValue = GetPropertionalDoubleValue(Convert.ToDouble(val), Convert.ToDouble(min), Convert.ToDouble(max));
+                proportionValue = GetProportionalDoubleValue(Convert.ToDouble(val), Convert.ToDouble(min), Convert.ToDouble(max));
             }
             return proportionValue;
         }
 
-        private static double GetPropertionalDateTimeValue(DateTime val, DateTime min, DateTime max)
+        private static double GetProportionalDateTimeValue(DateTime val, DateTime min, DateTime max)
         {
             double maxRange  = Math.Abs((max - min).Ticks);
             double minRange  = Math.Abs((val - (min > max ? max : min)).Ticks);
@@ -92,21 +92,21 @@ namespace System.Windows.Reflection
             return proportionValue;
         }
 
-        private static double GetPropertionalDoubleValue(double val, double min, double max)
+        private static double GetProportionalDoubleValue(double val, double min, double max)
         {
             double maxRange = Math.Abs((max - min));
             double proportionValue = maxRange > 0 ? (val - Math.Min(min, max)) / maxRange : 0.0;
             return proportionValue;
         }
 
-        private static double GetPropertionalIntValue(int val, int min, int max)
+        private static double GetProportionalIntValue(int val, int min, int max)
         {
             double maxRange = Math.Abs(max - min);
             double proportionValue = maxRange > 0 ? (val - Math.Min(min, max)) / maxRange : 0.0;
             return proportionValue;
         }
 
-        private static double GetPropertionalLongValue(long val, long min, long max)
+        private static double GetProportionalLongValue(long val, long min, long max)
         {
             double maxRange = Math.Abs(max - min);
             double proportionValue = maxRange > 0 ? (val - Math.Min(min, max)) / maxRange : 0.0;
