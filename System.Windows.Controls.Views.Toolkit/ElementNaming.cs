@@ -35,7 +35,7 @@ namespace System.Windows
             return string.Format("{0}{1}", typePrefix, controlId++);
         }
 
-        //表示与名称相关联的控件
+        // Names a dependency object, if it has no name already.
         public string NameObject(DependencyObject depObject)
         {
             object value = depObject.GetValue(FrameworkElement.NameProperty);

@@ -247,9 +247,9 @@ namespace System.Windows.Controls
                 Canvas canvas = (Canvas)element;
                 if (canvas.Children.Count > 0 && canvas.Children[0] is Canvas)
                 {
-                    Canvas arwork = (Canvas)canvas.Children[0];
-                    canvas.Width = arwork.Width;
-                    canvas.Height = arwork.Height;
+                    Canvas artwork = (Canvas)canvas.Children[0];
+                    canvas.Width = artwork.Width;
+                    canvas.Height = artwork.Height;
                     base.Width = canvas.Width;
                     base.Height = canvas.Height;
 

@@ -190,11 +190,11 @@ namespace System.Windows.Controls
                 for (int i = 0; i < bands.Count; i++)
                 {
                     BandCloudBand band = bands[i];
-                    double cwidth = band.Items.Count * (this.TileWidth + this.TileSpacing);
+                    double bandWidth = band.Items.Count * (this.TileWidth + this.TileSpacing);
 
-                    if (cwidth > size.Width)
+                    if (bandWidth > size.Width)
                     {
-                        size.Width = cwidth;
+                        size.Width = bandWidth;
                     }
                     if (band.Items.Count > 0)
                     {
@@ -214,7 +214,7 @@ namespace System.Windows.Controls
                 BandCloudViewItems items = this.ParentView.ViewItems;
                 BandCloudBands bands = this.CalculateBands(items);
 
-                double banky = 0.0;
+                double bandY = 0.0;
                 for (int i = 0; i < bands.Count; i++)
                 {
                     BandCloudBand band = bands[i];
@@ -225,18 +225,18 @@ namespace System.Windows.Controls
                         for (int j = 0; j < band.Items.Count; j++)
                         {
                             BandCloudViewItem item = band.Items[j];
-                            double itemx = j * (this.TileWidth + this.TileSpacing);
+                            double itemX = j * (this.TileWidth + this.TileSpacing);
                             Point center = new Point(
                                 this.DesiredSize.Width / 2.0
                               , this.DesiredSize.Height / 2.0);
-                            item.Arrange(new Rect(itemx, banky, this.TileWidth, this.TileHeight));
-                            item.SetAnimationOrigin(center.X - itemx, center.Y - banky, 0);
+                            item.Arrange(new Rect(itemX, bandY, this.TileWidth, this.TileHeight));
+                            item.SetAnimationOrigin(center.X - itemX, center.Y - bandY, 0);
                             if (item.Bounds.Right > size.Width)
                             {
                                 size.Width = item.Bounds.Right;
                             }
                         }
-                        banky += (this.TileHeight + this.TileSpacing);
+                        bandY += (this.TileHeight + this.TileSpacing);
                         size.Height += (this.TileHeight + this.TileSpacing);
                     }
                 }

@@ -106,10 +106,10 @@ namespace System.Windows.Controls
         {
             get 
             { 
-                object relevant = GetValue( HorizontalSortFieldProperty );
-                if( relevant != null )
+                object value = GetValue( HorizontalSortFieldProperty );
+                if( value != null )
                 {
-                    return relevant.ToString();
+                    return value.ToString();
                 }
                 return String.Empty;
             }
@@ -136,10 +136,10 @@ namespace System.Windows.Controls
         public string VerticalSortField
         {
             get {
-                object relevant = GetValue( VerticalSortFieldProperty );
-                if( relevant != null )
+                object value = GetValue( VerticalSortFieldProperty );
+                if( value != null )
                 {
-                    return relevant.ToString();
+                    return value.ToString();
                 }
                 return string.Empty;
             }
@@ -166,11 +166,11 @@ namespace System.Windows.Controls
 
         public string VerticalAxisTopLabel
         {
-            get { object relevant = GetValue( VerticalAxisTopLabelProperty );
-            if (relevant == null)
+            get { object value = GetValue( VerticalAxisTopLabelProperty );
+            if (value == null)
                 return String.Empty;
             else
-                return relevant.ToString();
+                return value.ToString();
             }
             set
             {
@@ -181,11 +181,11 @@ namespace System.Windows.Controls
 
         public string VerticalAxisBottomLabel
         {
-            get { object relevant = GetValue( VerticalAxisBottomLabelProperty );
-            if (relevant == null)
+            get { object value = GetValue( VerticalAxisBottomLabelProperty );
+            if (value == null)
                 return String.Empty;
             else
-                return relevant.ToString();
+                return value.ToString();
             }
             set
             {

@@ -108,10 +108,10 @@ namespace System.Windows.Controls
                 UIElement child = Children[i];
                 if (child is FrameworkElement)
                 {
-                    FrameworkElement create = (FrameworkElement)child;
+                    FrameworkElement element = (FrameworkElement)child;
 
                     // Calculate the overall width and height of all children
-                    Rect bounds = LayoutHelper.GetBounds(create);
+                    Rect bounds = LayoutHelper.GetBounds(element);
                     if (bounds.Right > baseSize.Width) baseSize.Width = bounds.Right;
                     if (bounds.Bottom > baseSize.Height) baseSize.Height = bounds.Bottom;
                 }
@@ -163,11 +163,11 @@ namespace System.Windows.Controls
 
                 if (child is FrameworkElement)
                 {
-                    FrameworkElement create = (FrameworkElement)child;
+                    FrameworkElement element = (FrameworkElement)child;
                     // Arrange item in the correct position
                     double CreateWidth = this.TileWidth;
                     double CreateHeight = this.TileHeight;
-                    Rect bounds = LayoutHelper.GetBounds(create);
+                    Rect bounds = LayoutHelper.GetBounds(element);
                     child.Arrange(new Rect(offset.X + bounds.X, offset.Y + bounds.Y, CreateWidth, CreateHeight));
                 }
             }

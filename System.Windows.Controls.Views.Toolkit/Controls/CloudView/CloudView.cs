@@ -128,12 +128,12 @@ namespace System.Windows.Controls {
       if( axisSelector != null ) {
         ( axisSelector.Items ).Clear();
         for( int i = 0; i < arrangers.Count; i++ ) {
-          ICloudArranger acs = arrangers[ i ];
-          if( acs != null ) {
-            ComboBoxItem acbi = new ComboBoxItem();
-            acbi.Content = acs.Title;
-            acbi.Tag = acs;
-            ( axisSelector.Items ).Add( acbi );
+          ICloudArranger arranger = arrangers[ i ];
+          if( arranger != null ) {
+            ComboBoxItem arrangerItem = new ComboBoxItem();
+            arrangerItem.Content = arranger.Title;
+            arrangerItem.Tag = arranger;
+            ( axisSelector.Items ).Add( arrangerItem );
           }
         }
         if( ( axisSelector.Items ).Count > 0 ) {
@@ -146,21 +146,21 @@ namespace System.Windows.Controls {
       if( axisSelector != null ) {
         ( axisSelector.Items ).Clear();
         for( int i = 0; i < arrangers.Count; i++ ) {
-          ICloudArranger acs = arrangers[ i ];
+          ICloudArranger arranger = arrangers[ i ];
 
-          ComboBoxItem acbi = new ComboBoxItem();
-          acbi.Content = acs.Title;
-          acbi.Tag = acs;
-          ( axisSelector.Items ).Add( acbi );
+          ComboBoxItem arrangerItem = new ComboBoxItem();
+          arrangerItem.Content = arranger.Title;
+          arrangerItem.Tag = arranger;
+          ( axisSelector.Items ).Add( arrangerItem );
         }
         if( ( axisSelector.Items ).Count > 0 ) {
           axisSelector.SelectedItem = ( axisSelector.Items )[ 0 ] as ComboBoxItem;
           if( axisSelector.SelectedItem != null ) {
             ComboBoxItem cbi = axisSelector.SelectedItem as ComboBoxItem;
             if( cbi != null ) {
-              ICloudArranger acs = cbi.Tag as ICloudArranger;
-              if( acs != null ) {
-                CurrentArranger = acs;
+              ICloudArranger arranger = cbi.Tag as ICloudArranger;
+              if( arranger != null ) {
+                CurrentArranger = arranger;
               }
             }
           }
