@@ -102,9 +102,8 @@ namespace System.Windows.Controls
         /// <returns>The registered dependency property instance.</returns>
         protected static DependencyProperty RegisterDependencyProperty(Type controlType, string name, Type propertyType)
         {
-            DependencyProperty prop = DependencyProperty.Register(name, propertyType, controlType,
+            return DependencyProperty.Register(name, propertyType, controlType,
                 new PropertyMetadata(OnHandleDependencyPropertyChanged));
-            return prop;
         }
 
         /// <summary>

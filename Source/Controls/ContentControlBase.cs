@@ -54,8 +54,8 @@ namespace System.Windows.Controls
             get { return (double)GetValue(Canvas.TopProperty); }
             set
             {
-                double x = (double)GetValue(Canvas.TopProperty);
-                if (x != value)
+                double y = (double)GetValue(Canvas.TopProperty);
+                if (y != value)
                 {
                     SetValue(Canvas.TopProperty, value);
                 }
@@ -77,10 +77,8 @@ namespace System.Windows.Controls
         /// </summary>
         protected static DependencyProperty RegisterDependencyProperty(Type controlType, string name, Type propertyType)
         {
-            DependencyProperty dependencyProperty = DependencyProperty.Register(name, propertyType, controlType, 
+            return DependencyProperty.Register(name, propertyType, controlType, 
                 new PropertyMetadata(new PropertyChangedCallback(OnHandleDependencyPropertyChanged)));
-
-            return dependencyProperty;
         }
 
         /// <summary>

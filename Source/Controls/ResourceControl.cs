@@ -458,7 +458,7 @@ namespace System.Windows.Controls
                 _Path.ResourceId = resourceName;
                 res.Close();
             }
-            if (null != DataLoaded) DataLoaded((object)this, EventArgs.Empty);
+            if (null != DataLoaded) DataLoaded(this, EventArgs.Empty);
             if( null != a )
                 a = null;
         }

@@ -102,10 +102,8 @@ namespace System.Windows.Controls
         /// </summary>
         protected static DependencyProperty RegisterDependencyProperty(Type controlType, string name, Type propertyType)
         {
-            DependencyProperty dependencyProperty = DependencyProperty.Register(name, propertyType, controlType, 
+            return DependencyProperty.Register(name, propertyType, controlType, 
                 new PropertyMetadata(new PropertyChangedCallback(OnHandleDependencyPropertyChanged)));
-
-            return dependencyProperty;
         }
 
         protected static void OnHandleDependencyPropertyChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)

@@ -111,13 +111,11 @@ namespace System.Windows.Controls
         /// <returns>Newly registered dependency property.</returns>
         protected static DependencyProperty RegisterDependencyProperty(Type controlType, string name, Type propertyType)
         {
-            DependencyProperty dp = DependencyProperty.Register(
+            return DependencyProperty.Register(
                 name,
                 propertyType,
                 controlType,
                 new PropertyMetadata(new PropertyChangedCallback(OnHandleDependencyPropertyChanged)));
-
-            return dp;
         }
 
         /// <summary>

@@ -105,13 +105,11 @@ namespace System.Windows.Controls
         protected static DependencyProperty RegisterDependencyProperty(
             Type controlType, string name, Type propertyType)
         {
-            DependencyProperty property =
-                DependencyProperty.Register(
+            return DependencyProperty.Register(
                   name
                 , propertyType
                 , controlType
                 , new PropertyMetadata(new PropertyChangedCallback(ControlBase.OnHandleDependencyPropertyChanged)));
-            return property;
         }
 
         protected static void OnHandleDependencyPropertyChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)

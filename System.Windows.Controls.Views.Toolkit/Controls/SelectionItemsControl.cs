@@ -35,8 +35,7 @@ namespace System.Windows.Controls
 
 		protected static DependencyProperty RegisterDependencyProperty( System.Type controlType, string name, System.Type propertyType )
 		{
-			DependencyProperty declaredProperty = DependencyProperty.Register( name, propertyType, controlType, new PropertyMetadata( OnHandleDependencyPropertyChanged ) );
-			return declaredProperty;
+			return DependencyProperty.Register( name, propertyType, controlType, new PropertyMetadata( OnHandleDependencyPropertyChanged ) );
 		}
 
 		protected static void OnHandleDependencyPropertyChanged( DependencyObject obj, DependencyPropertyChangedEventArgs e )

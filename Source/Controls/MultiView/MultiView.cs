@@ -15,8 +15,7 @@ namespace System.Windows.Controls
 
         protected static DependencyProperty RegisterDependencyProperty(Type controlType, string name, Type propertyType)
         {
-            DependencyProperty dependencyProperty = DependencyProperty.Register(name, propertyType, controlType, new PropertyMetadata(new PropertyChangedCallback(OnHandleDependencyPropertyChanged)));
-            return dependencyProperty;
+            return DependencyProperty.Register(name, propertyType, controlType, new PropertyMetadata(new PropertyChangedCallback(OnHandleDependencyPropertyChanged)));
         }
 
         protected static void OnHandleDependencyPropertyChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)

@@ -138,16 +138,15 @@ namespace System.Windows.Controls
             // Calculate a layout of the items
             if (this.ParentView != null)
             {
-                Size tsize = new Size(this.TileWidth, this.TileHeight);
-                this.ParentView.ArrangeCloudItems(tsize);
+                this.ParentView.ArrangeCloudItems(new Size(this.TileWidth, this.TileHeight));
             }
 
             Point offset = new Point(0, 0);
             Point arrangeTo = new Point(base.DesiredSize.Width / 2, base.DesiredSize.Height / 2);
             if (base.DesiredSize.Width == 0 && this.ParentView != null)
-                arrangeTo.X = ((FrameworkElement)this.ParentView).ActualWidth / 2;
+                arrangeTo.X = this.ParentView.ActualWidth / 2;
             if (base.DesiredSize.Height == 0 && this.ParentView != null)
-                arrangeTo.Y = ((FrameworkElement)this.ParentView).ActualHeight / 2;
+                arrangeTo.Y = this.ParentView.ActualHeight / 2;
 
             // Arrange each of the children as appropriate
             for (int i = 0; i < Children.Count; i++)
@@ -165,10 +164,8 @@ namespace System.Windows.Controls
                 {
                     FrameworkElement element = (FrameworkElement)child;
                     // Arrange item in the correct position
-                    double CreateWidth = this.TileWidth;
-                    double CreateHeight = this.TileHeight;
                     Rect bounds = LayoutHelper.GetBounds(element);
-                    child.Arrange(new Rect(offset.X + bounds.X, offset.Y + bounds.Y, CreateWidth, CreateHeight));
+                    child.Arrange(new Rect(offset.X + bounds.X, offset.Y + bounds.Y, this.TileWidth, this.TileHeight));
                 }
             }
 

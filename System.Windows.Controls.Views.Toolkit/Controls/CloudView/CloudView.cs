@@ -126,35 +126,35 @@ namespace System.Windows.Controls {
 
     void OnArrangersChanged( object sender, NotifyCollectionChangedEventArgs e ) {
       if( axisSelector != null ) {
-        ( axisSelector.Items ).Clear();
+        axisSelector.Items.Clear();
         for( int i = 0; i < arrangers.Count; i++ ) {
           ICloudArranger arranger = arrangers[ i ];
           if( arranger != null ) {
             ComboBoxItem arrangerItem = new ComboBoxItem();
             arrangerItem.Content = arranger.Title;
             arrangerItem.Tag = arranger;
-            ( axisSelector.Items ).Add( arrangerItem );
+            axisSelector.Items.Add( arrangerItem );
           }
         }
-        if( ( axisSelector.Items ).Count > 0 ) {
-          axisSelector.SelectedItem = ( axisSelector.Items )[ 0 ] as ComboBoxItem;
+        if( axisSelector.Items.Count > 0 ) {
+          axisSelector.SelectedItem = axisSelector.Items[ 0 ] as ComboBoxItem;
         }
       }
     }
 
     void BindArrangers() {
       if( axisSelector != null ) {
-        ( axisSelector.Items ).Clear();
+        axisSelector.Items.Clear();
         for( int i = 0; i < arrangers.Count; i++ ) {
           ICloudArranger arranger = arrangers[ i ];
 
           ComboBoxItem arrangerItem = new ComboBoxItem();
           arrangerItem.Content = arranger.Title;
           arrangerItem.Tag = arranger;
-          ( axisSelector.Items ).Add( arrangerItem );
+          axisSelector.Items.Add( arrangerItem );
         }
-        if( ( axisSelector.Items ).Count > 0 ) {
-          axisSelector.SelectedItem = ( axisSelector.Items )[ 0 ] as ComboBoxItem;
+        if( axisSelector.Items.Count > 0 ) {
+          axisSelector.SelectedItem = axisSelector.Items[ 0 ] as ComboBoxItem;
           if( axisSelector.SelectedItem != null ) {
             ComboBoxItem cbi = axisSelector.SelectedItem as ComboBoxItem;
             if( cbi != null ) {

@@ -20,8 +20,7 @@ namespace System.Windows.Controls {
     }
     
     protected static DependencyProperty RegisterDependencyProperty( Type controlType, string name, Type propertyType ) {
-      DependencyProperty prop = DependencyProperty.Register( name, propertyType, controlType, new PropertyMetadata( OnHandleDependencyPropertyChanged ) );
-      return prop;
+      return DependencyProperty.Register( name, propertyType, controlType, new PropertyMetadata( OnHandleDependencyPropertyChanged ) );
     }
 
     protected static void OnHandleDependencyPropertyChanged( DependencyObject obj, DependencyPropertyChangedEventArgs e ) {
@@ -44,15 +43,15 @@ namespace System.Windows.Controls {
         return (int)GetValue( SelectedIndexProperty );
       }
       set {
-        if ((int)Children.Count > 0) {
+        if (Children.Count > 0) {
           SetValue( SelectedIndexProperty, System.Math.Min( System.Math.Max( 0, value ), Children.Count - 1 ) );
           for ( int i = 0; i < Children.Count; i++ ) {
             if( i == SelectedIndex ) {
-              SelectedPanel = (object)Children[ SelectedIndex ] as MultiViewPanel;
+              SelectedPanel = Children[ SelectedIndex ] as MultiViewPanel;
             }
             else {
-              MultiViewPanel panel = (object)Children[ i ] as MultiViewPanel;
-              if ((object)panel != null) {
+              MultiViewPanel panel = Children[ i ] as MultiViewPanel;
+              if (panel != null) {
                 panel.Obscure();
               }
             }
@@ -70,7 +69,7 @@ namespace System.Windows.Controls {
           SelectedPanel.Obscure();
         }
         if( Children.Contains( value ) ) {
-          int index = ( Children ).IndexOf( value );
+          int index = Children.IndexOf( value );
           SetValue( SelectedPanelProperty, value );
           SetValue( SelectedIndexProperty, index );
           if( SelectedPanel != null ) {

@@ -52,7 +52,7 @@ namespace System.Windows.Controls {
 
     protected override void PrepareContainerForItemOverride( DependencyObject element, object item ) {
       base.PrepareContainerForItemOverride( element, item );
-      if ((object)element is StackViewItem) {
+      if (element is StackViewItem) {
         StackViewItem stackItem = (StackViewItem)element;
         stackItem.enableAnimation = UseItemAnimation;
         stackItem.Opacity = UseItemAnimation ? 0 : 1;

@@ -132,8 +132,6 @@ namespace System.Windows.Controls
                 UIElement child = this.Children[i];
                 if (child is FrameworkElement)
                 {
-                    FrameworkElement element = (FrameworkElement)child;
-
                     double width = TileWidth;
                     double height = TileHeight;
                     double spacing = TileSpacing;

@@ -248,9 +248,9 @@ namespace System.Windows.Controls
 
                         tilePanel.ParentView = this;
 
-                        tilePanel.TileWidth = (double)TileWidth;
-                        tilePanel.TileHeight = (double)TileHeight;
-                        tilePanel.TileSpacing = (double)TileSpacing;
+                        tilePanel.TileWidth = TileWidth;
+                        tilePanel.TileHeight = TileHeight;
+                        tilePanel.TileSpacing = TileSpacing;
 
                         break;
                     }

@@ -127,7 +127,7 @@ namespace System.Windows.Controls
             {
                 ToolbarButton tb = (ToolbarButton)element;
 
-                tb.ParentToolbar = (Toolbar)this;
+                tb.ParentToolbar = this;
                 if (!_Buttons.Contains(tb))
                 {
                     _Buttons.Add(tb);
