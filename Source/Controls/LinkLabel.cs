@@ -230,7 +230,7 @@ namespace System.Windows.Controls
         }
         #endregion
 
-        #region Clickage
+        #region Click
         private bool IsSafeScheme(string scheme)
         {
             if (scheme.Equals("http", StringComparison.OrdinalIgnoreCase) ||

@@ -206,9 +206,6 @@ namespace System.Windows.Controls
             Size s = new Size();
             if (_ParentView != null)
             {
-                double th = TileHeight;
-                double tw = TileHeight;
-                double ts = TileSpacing;
                 BandCloudViewItems items = ParentView.ViewItems;
                 BandCloudBands lBands = CalculateBands(items);
                 foreach (BandCloudBand band in lBands)
@@ -234,9 +231,6 @@ namespace System.Windows.Controls
 
             if (_ParentView != null)
             {
-                double th = TileHeight;
-                double tw = TileHeight;
-                double ts = TileSpacing;
                 double ypos = 0;
                 Point origin = new Point(DesiredSize.Width / 2, DesiredSize.Height / 2);
                 BandCloudViewItems items = ParentView.ViewItems;
