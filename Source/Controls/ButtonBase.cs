@@ -164,7 +164,8 @@ namespace System.Windows.Controls
             base.OnKeyDown(e);
             if (IsEnabled && e.Key == Key.Space)
             {
-                mouseState = MouseState.Pressed;
+                if (mouseState != MouseState.Normal)
+                    mouseState = MouseState.Pressed;
                 GoToState(true, "Pressed");
             }
         }

@@ -143,7 +143,7 @@ namespace System.Windows.Controls
         {
             base.OnIsEnabledChanged(e);
 
-            GoToState(true, IsEnabled ? "Normal" : "Disabled");
+            GoToState(true, IsEnabled ? (IsSelected ? "Pressed" : "Normal") : "Disabled");
         }
 
         protected virtual void OnIsSelectedChanged(bool selected)

@@ -12,6 +12,7 @@ namespace System.Windows.Controls
     public class ResourceControl : Canvas
     {
         public event EventHandler DataLoaded;
+        public event EventHandler LoadFailed;
         private ResourcePath _Path = new ResourcePath();
         private FrameworkElement element = null;
         private AlignmentX _AlignmentX = AlignmentX.Center;
@@ -339,6 +340,7 @@ namespace System.Windows.Controls
             catch (Exception ex )
             {
                 Debug.WriteLine( ex );
+                this.Dispatcher.BeginInvoke(new Action(OnLoadXamlCallback));
             }
         }
 
@@ -348,6 +350,7 @@ namespace System.Windows.Controls
             {
                 LoadXaml(_CachedXaml);
             }
+            else if (null != LoadFailed) LoadFailed(this, EventArgs.Empty);
         }
 
 
@@ -355,11 +358,13 @@ namespace System.Windows.Controls
         {
             try
             {
-                TryLoadXaml(uri);
+                if (!TryLoadXaml(uri))
+                    throw new ArgumentException("The XAML at " + uri + " could not be requested.", "uri");
             }
             catch (Exception ex)
             {
                 Debug.WriteLine(ex);
+                throw;
             }
         }
 
@@ -400,9 +405,9 @@ namespace System.Windows.Controls
 
         public void LoadResource(ResourcePath path)
         {
-            _Path = path;
             if (null != path)
             {
+                _Path = path;
                 if (null != path.AssemblyType)
                     LoadResource(path.AssemblyType, path.ResourceId);
                 else
@@ -516,7 +521,8 @@ namespace System.Windows.Controls
                     }
                     else
                     {
-                        Size sourceSize = new Size(element.Width, element.Height);
+                        Size sourceSize = new Size(_ElementSize.Width > 0 ? _ElementSize.Width : element.Width,
+                                                     _ElementSize.Height > 0 ? _ElementSize.Height : element.Height);
                         EnsureElementScale();
                         if (null != elementScale)
                         {

@@ -116,7 +116,11 @@ namespace System.Windows.Controls
 
         protected virtual void OnDependencyPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
-            if(e.Property == SelectedItemProperty) SelectedItem = e.NewValue as ItemControl;
+            if(e.Property == SelectedItemProperty)
+            {
+                if(e.OldValue != null) ((ItemControl)e.OldValue).IsSelected = false;
+                SelectedItem = e.NewValue as ItemControl;
+            }
             else if(e.Property == SelectedIndexProperty) SelectedIndex = (int)e.NewValue;
         }
 
@@ -213,7 +217,7 @@ namespace System.Windows.Controls
             if (itemControl != null)
             {
                 if (!_ItemControls.Contains(itemControl))
-                    _ItemControls.Add(itemControl);
+                    _ItemControls.Insert(Math.Min(Items.IndexOf(item), _ItemControls.Count), itemControl);
                 itemControl.ParentItemsControl = this;
 
                 if (SelectedIndex == Items.IndexOf(item))

@@ -140,7 +140,10 @@ namespace System.Windows.Controls
 
             if (IsEnabled && (e.Key == Key.Space))
             {
-                mouseState = MouseState.Pressed;
+                if (mouseState != MouseState.Normal)
+                {
+                    mouseState = MouseState.Pressed;
+                }
                 GoToState(true, "Pressed");
             }
         }

@@ -25,6 +25,7 @@ namespace System.Windows.Controls
     public class ResourceControl : Canvas
     {
         public event EventHandler DataLoaded;
+        public event EventHandler LoadFailed;
 
         ResourcePath _Path = new ResourcePath();
 
@@ -325,23 +326,27 @@ namespace System.Windows.Controls
 
                 base.Dispatcher.BeginInvoke(OnLoadXamlCallback);
             }
-            catch (Exception) { }
+            catch (Exception) { base.Dispatcher.BeginInvoke(OnLoadXamlCallback); }
         }
 
         private void OnLoadXamlCallback()
         {
             if (!string.IsNullOrEmpty(_CachedXaml))
                 LoadXaml(_CachedXaml);
+            else if (LoadFailed != null)
+                LoadFailed(this, EventArgs.Empty);
         }
 
         public void LoadXaml(Uri uri)
         {
             try
             {
-                TryLoadXaml(uri);
+                if (!TryLoadXaml(uri))
+                    throw new ArgumentException("The XAML at " + uri + " could not be requested.", "uri");
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -377,9 +382,9 @@ namespace System.Windows.Controls
 
         public void LoadResource(ResourcePath path)
         {
-            this._Path = path;
             if (path != null)
             {
+                this._Path = path;
                 if (path.AssemblyType != null)
                     LoadResource(path.AssemblyType, path.ResourceId);
                 else
@@ -481,7 +486,8 @@ namespace System.Windows.Controls
                     else
                     {
                         // attempt to scale to fit the available view space
-                        var ElementSize = new Size(element.Width, element.Height);
+                        var ElementSize = new Size((this._ElementSize.Width > 0 ? this._ElementSize.Width : this.element.Width),
+                            (this._ElementSize.Height > 0 ? this._ElementSize.Height : this.element.Height));
                         EnsureElementScale();
                         if (elementScale != null)
                         {

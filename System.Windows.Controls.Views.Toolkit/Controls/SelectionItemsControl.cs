@@ -50,6 +50,10 @@ namespace System.Windows.Controls
 		{
             if (e.Property == SelectedItemProperty)
             {
+                if (e.OldValue != null)
+                {
+                    ((ItemControl)e.OldValue).IsSelected = false;
+                }
                 SelectedItem = e.NewValue as ItemControl;
             }
             else if (e.Property == SelectedIndexProperty)
@@ -170,7 +174,7 @@ namespace System.Windows.Controls
             {
                 if( !( _ItemControls.Contains( button ) ) )
                 {
-                    _ItemControls.Add( button );
+                    _ItemControls.Insert( Math.Min( Items.IndexOf( item ), _ItemControls.Count ), button );
                 }
                 button.ParentItemsControl = this;
                 

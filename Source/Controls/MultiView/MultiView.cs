@@ -27,7 +27,11 @@ namespace System.Windows.Controls
         protected virtual void OnDependencyPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             if (e.Property == SelectedPanelProperty)
+            {
+                if (e.OldValue != null && Children.Contains(e.NewValue as MultiViewPanel))
+                    ((MultiViewPanel)e.OldValue).Obscure();
                 SelectedPanel = e.NewValue as MultiViewPanel;
+            }
             else if (e.Property == SelectedIndexProperty)
                 SelectedIndex = (int)e.NewValue;
 
@@ -49,7 +53,7 @@ namespace System.Windows.Controls
                 if (Children.Count > 0)
                 {
                     // Set the IV's value
-                    SetValue(SelectedIndexProperty, Math.Min(Math.Max(0, value), Children.Count - 1));
+                    SetValue(SelectedIndexProperty, Math.Min(Math.Max(0, value), Children.Count - (progress != null ? 2 : 1)));
 
                     // Loop through the panels
                     for (int number = 0; number < Children.Count; number++)
@@ -80,7 +84,7 @@ namespace System.Windows.Controls
             }
             set
             {
-                if (SelectedPanel != null && SelectedPanel != value)
+                if (SelectedPanel != null && SelectedPanel != value && Children.Contains(value))
                     SelectedPanel.Obscure();
 
                 // If the current panel has the specified panel as a child

@@ -119,6 +119,14 @@ namespace System.Windows.Controls
                 UIElement item = Children[i];
                 if (item is FrameworkElement)
                 {
+                    item.Measure(new Size(tileW, tileH));
+
+                    // Adjust element size
+                    if (current.X + tileW >= finalSize.Width)
+                        finalSize.Width = current.X + tileW;
+                    if (current.Y + tileH >= finalSize.Height)
+                        finalSize.Height = current.Y + tileH;
+
                     current.X += tileW + spacing;
                     if (i > 0)
                     {
@@ -128,12 +136,6 @@ namespace System.Windows.Controls
                             current.Y += tileH + spacing;
                         }
                     }
-
-                    // Adjust element size
-                    if (current.X + tileW >= finalSize.Width)
-                        finalSize.Width = current.X + tileW;
-                    if (current.Y + tileH >= finalSize.Height)
-                        finalSize.Height = current.Y + tileH;
                 }
             }
             return finalSize;
@@ -167,6 +169,12 @@ namespace System.Windows.Controls
                         tile.SetAnimationOrigin(center.X - current.X, center.Y - current.Y, 0);
                     }
 
+                    // Adjust element size
+                    if (current.X + tileW > layoutSize.Width)
+                        layoutSize.Width = current.X + tileW;
+                    if (current.Y + tileH > layoutSize.Height)
+                        layoutSize.Height = current.Y + tileH;
+
                     current.X += tileW + spacing;
                     if (i > 0)
                     {
@@ -176,12 +184,6 @@ namespace System.Windows.Controls
                             current.Y += tileH + spacing;
                         }
                     }
-
-                    // Adjust element size
-                    if (current.X + tileW > layoutSize.Width)
-                        layoutSize.Width = current.X + tileW;
-                    if (current.Y + tileH > layoutSize.Height)
-                        layoutSize.Height = current.Y + tileH;
                 }
             }
 

@@ -31,6 +31,9 @@ namespace System.Windows.Controls {
 
     protected virtual void OnDependencyPropertyChanged( DependencyPropertyChangedEventArgs e ) {
       if( e.Property == SelectedPanelProperty ) {
+        if( e.OldValue != null && Children.Contains( (MultiViewPanel)e.NewValue ) ) {
+          ((MultiViewPanel)e.OldValue).Obscure();
+        }
         SelectedPanel = (MultiViewPanel)e.NewValue;
       }
       else if( e.Property == SelectedIndexProperty ) {
@@ -44,7 +47,7 @@ namespace System.Windows.Controls {
       }
       set {
         if (Children.Count > 0) {
-          SetValue( SelectedIndexProperty, System.Math.Min( System.Math.Max( 0, value ), Children.Count - 1 ) );
+          SetValue( SelectedIndexProperty, System.Math.Min( System.Math.Max( 0, value ), Children.Count - ( progress != null ? 2 : 1 ) ) );
           for ( int i = 0; i < Children.Count; i++ ) {
             if( i == SelectedIndex ) {
               SelectedPanel = Children[ SelectedIndex ] as MultiViewPanel;
@@ -65,7 +68,7 @@ namespace System.Windows.Controls {
         return (MultiViewPanel)GetValue( SelectedPanelProperty );
       }
       set {
-        if( SelectedPanel != null && SelectedPanel != value ) {
+        if( SelectedPanel != null && SelectedPanel != value && Children.Contains( value ) ) {
           SelectedPanel.Obscure();
         }
         if( Children.Contains( value ) ) {

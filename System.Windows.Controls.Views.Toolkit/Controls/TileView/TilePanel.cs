@@ -98,12 +98,7 @@ namespace System.Windows.Controls
                 UIElement child = this.Children[i];
                 if (child is FrameworkElement)
                 {
-                    current.X += width + spacing;
-                    if ((i > 0) && (current.X + width >= availableSize.Width))
-                    {
-                        current.X = 0;
-                        current.Y += height + spacing;
-                    }
+                    child.Measure(new Size(width, height));
 
                     if (current.X + width >= finalSize.Width)
                     {
@@ -112,6 +107,13 @@ namespace System.Windows.Controls
                     if (current.Y + height >= finalSize.Height)
                     {
                         finalSize.Height = current.Y + height;
+                    }
+
+                    current.X += width + spacing;
+                    if ((i > 0) && (current.X + width >= availableSize.Width))
+                    {
+                        current.X = 0;
+                        current.Y += height + spacing;
                     }
                 }
             }
@@ -145,13 +147,6 @@ namespace System.Windows.Controls
                         tvi.SetAnimationOrigin(middle.X - current.X, middle.Y - current.Y, 0);
                     }
 
-                    current.X += width + spacing;
-                    if ((i > 0) && (current.X + width >= finalSize.Width))
-                    {
-                        current.X = 0;
-                        current.Y += height + spacing;
-                    }
-
                     if (current.X + width > size.Width)
                     {
                         size.Width = current.X + width;
@@ -159,6 +154,13 @@ namespace System.Windows.Controls
                     if (current.Y + height > size.Height)
                     {
                         size.Height = current.Y + height;
+                    }
+
+                    current.X += width + spacing;
+                    if ((i > 0) && (current.X + width >= finalSize.Width))
+                    {
+                        current.X = 0;
+                        current.Y += height + spacing;
                     }
                 }
             }
