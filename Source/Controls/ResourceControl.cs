@@ -513,16 +513,14 @@ namespace System.Windows.Controls
                 Rect destRect = new Rect(0, 0, Width, Height);
                 if (_ElementSize.Width > 0 || element.Width > 0)
                 {
+                    Size sourceSize = new Size(_ElementSize.Width > 0 ? _ElementSize.Width : element.Width,
+                                                 _ElementSize.Height > 0 ? _ElementSize.Height : element.Height);
                     if (!AutoScale)
                     {
-                        Size sourceSize = new Size(_ElementSize.Width > 0 ? _ElementSize.Width : element.Width,
-                                                     _ElementSize.Height > 0 ? _ElementSize.Height : element.Height);
                         LayoutHelper.AlignVisualBounds(element, sourceSize, destRect, this._AlignmentX, this._AlignmentY);
                     }
                     else
                     {
-                        Size sourceSize = new Size(_ElementSize.Width > 0 ? _ElementSize.Width : element.Width,
-                                                     _ElementSize.Height > 0 ? _ElementSize.Height : element.Height);
                         EnsureElementScale();
                         if (null != elementScale)
                         {

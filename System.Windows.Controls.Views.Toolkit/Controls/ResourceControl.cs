@@ -339,15 +339,8 @@ namespace System.Windows.Controls
 
         public void LoadXaml(Uri uri)
         {
-            try
-            {
-                if (!TryLoadXaml(uri))
-                    throw new ArgumentException("The XAML at " + uri + " could not be requested.", "uri");
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            if (!TryLoadXaml(uri))
+                throw new ArgumentException("The XAML at " + uri + " could not be requested.", "uri");
         }
 
         public void LoadResource(Type assemblyType, string resourceName)
@@ -475,19 +468,17 @@ namespace System.Windows.Controls
 
                 if (this._ElementSize.Width > 0 || this.element.Width > 0)
                 {
+                    var ElementSize = new Size((this._ElementSize.Width > 0 ? this._ElementSize.Width : this.element.Width),
+                        (this._ElementSize.Height > 0 ? this._ElementSize.Height : this.element.Height));
+
                     // render at the specified element size
                     if (!this.AutoScale)
                     {
-                        var ElementSize = new Size((this._ElementSize.Width > 0 ? this._ElementSize.Width : this.element.Width),
-                            (this._ElementSize.Height > 0 ? this._ElementSize.Height : this.element.Height));
-
                         element.AlignVisualBounds(ElementSize, canvas, this._AlignmentX, this._AlignmentY);
                     }
                     else
                     {
                         // attempt to scale to fit the available view space
-                        var ElementSize = new Size((this._ElementSize.Width > 0 ? this._ElementSize.Width : this.element.Width),
-                            (this._ElementSize.Height > 0 ? this._ElementSize.Height : this.element.Height));
                         EnsureElementScale();
                         if (elementScale != null)
                         {

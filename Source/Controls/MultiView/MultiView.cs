@@ -84,12 +84,12 @@ namespace System.Windows.Controls
             }
             set
             {
-                if (SelectedPanel != null && SelectedPanel != value && Children.Contains(value))
-                    SelectedPanel.Obscure();
-
                 // If the current panel has the specified panel as a child
                 if (Children.Contains(value))
                 {
+                    if (SelectedPanel != null && SelectedPanel != value)
+                        SelectedPanel.Obscure();
+
                     // Get the index of the specified panel
                     int index = Children.IndexOf(value);
 

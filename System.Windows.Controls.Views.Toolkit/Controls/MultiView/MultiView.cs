@@ -68,10 +68,10 @@ namespace System.Windows.Controls {
         return (MultiViewPanel)GetValue( SelectedPanelProperty );
       }
       set {
-        if( SelectedPanel != null && SelectedPanel != value && Children.Contains( value ) ) {
-          SelectedPanel.Obscure();
-        }
         if( Children.Contains( value ) ) {
+          if( SelectedPanel != null && SelectedPanel != value ) {
+            SelectedPanel.Obscure();
+          }
           int index = Children.IndexOf( value );
           SetValue( SelectedPanelProperty, value );
           SetValue( SelectedIndexProperty, index );
